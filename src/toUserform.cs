@@ -64,6 +64,11 @@ namespace ZenviLia
         }
 
         // Methods
+        // What dl does is not known; it is left empty, so the form behaves as it does without it.
+        private static void dl(toUserform form)
+        {
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void toUserform_Load(object sender, EventArgs e)
         {
