@@ -164,7 +164,7 @@ namespace ZenviLia
                                 {
                                     activity2.Organizer.ContactId
                                 })[0];
-                                if (userManager.GetUser(organizerContact).UserLogOn.Equals(grantor.ToString()))
+                                if (userManager.GetUser(organizerContact).UserLogOn.Equals(text2))
                                 {
                                     MessageBox.Show("You can't reassign the task to yourself.", "", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                     return;

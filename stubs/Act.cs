@@ -92,17 +92,17 @@ namespace Act.Framework.Contacts
 
 namespace Act.Framework.CalendarDelegates
 {
-    // A user as organizer: its contact, and its logon as text.
+    // A user as organizer: its contact. Its text names the grantor; it is not the user's logon.
     public class CalendarDelegateGrantor
     {
-        private readonly string logon;
+        internal readonly string logon;
         internal CalendarDelegateGrantor(User user)
         {
             logon = user.UserLogOn;
             ContactId = user.Contact.ID;
         }
         public Guid ContactId { get; }
-        public override string ToString() => logon;
+        public override string ToString() => "grantor " + logon;
     }
 
     public class CalendarDelegateManager
@@ -127,7 +127,7 @@ namespace Act.Framework.Activities
         public CalendarDelegateGrantor Organizer { get; set; }
 
         // The save: prints what is saved.
-        public void Update() => Console.WriteLine("Saved \"" + Subject + "\", organizer " + Organizer);
+        public void Update() => Console.WriteLine("Saved \"" + Subject + "\", organizer " + Organizer.logon);
     }
 
     public class ActivityList : List<Activity>

@@ -45,7 +45,8 @@ public class ReassignTests : IDisposable
     private static T Field<T>(toUserform dialog, string name) =>
         (T)typeof(toUserform).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
 
-    private string Organizers() => string.Join(",", tasks.Select(t => t.Organizer));
+    private string Organizers() =>
+        string.Join(",", tasks.Select(t => framework.Users.GetUser(framework.Contacts.GetContactsByID(null, new[] { t.Organizer.ContactId })[0]).UserLogOn));
 
     private void Select(params int[] rows)
     {
