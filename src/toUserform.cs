@@ -34,7 +34,6 @@ namespace ZenviLia
         private ToolStripMenuItem aboutToolStripMenuItem;
         private ToolStripMenuItem aboutToolStripMenuItem1;
 
-        // Properties
         public ActApplication _actApp
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -51,7 +50,6 @@ namespace ZenviLia
             set => partMode = value;
         }
 
-        // Constructors
         [MethodImpl(MethodImplOptions.NoInlining)]
         public toUserform(ActApplication application, bool selectedOnly)
         {
@@ -63,7 +61,6 @@ namespace ZenviLia
             InitializeComponent();
         }
 
-        // Methods
         // What dl does is not known; it is left empty, so the form behaves as it does without it.
         private static void dl(toUserform form)
         {
