@@ -104,26 +104,26 @@ namespace ZenviLia
             pb_Reassign.Visible = true;
             lblProcessing.Visible = true;
             int progress = 0;
-            string text = cmbUsers1.SelectedItem.ToString();
-            string text2 = cmbUsers2.SelectedItem.ToString();
-            User user = userManager.GetUser(text);
-            Guid iD = userManager.GetUser(text2).ID;
+            string sourceLogOn = cmbUsers1.SelectedItem.ToString();
+            string targetLogOn = cmbUsers2.SelectedItem.ToString();
+            User sourceUser = userManager.GetUser(sourceLogOn);
+            Guid targetId = userManager.GetUser(targetLogOn).ID;
             int processed = 0;
             bool result = false;
             try
             {
                 // The target user's delegate grantor becomes every activity's new organizer. If
                 // this lookup throws, the outer handler reports it before any activity is touched.
-                CalendarDelegateGrantor grantor = _actApp.ActFramework.CalendarDelegates.GetCalendarDelegateGrantorByAccessorId(iD);
+                CalendarDelegateGrantor grantor = _actApp.ActFramework.CalendarDelegates.GetCalendarDelegateGrantorByAccessorId(targetId);
                 try
                 {
                     if (!isPart)
                     {
                         // The IDs are compared as strings. When the source and target are the same
                         // user, nothing is changed and the form stays open.
-                        if (!iD.ToString().Equals(user.ID.ToString()))
+                        if (!targetId.ToString().Equals(sourceUser.ID.ToString()))
                         {
-                            ActivityList activities = userManager.GetReassignableActivities(user);
+                            ActivityList activities = userManager.GetReassignableActivities(sourceUser);
                             foreach (Activity activity in activities)
                             {
                                 // Multiplying before dividing keeps integer precision. With the
@@ -150,28 +150,28 @@ namespace ZenviLia
                     }
                     else
                     {
-                        List<Activity> list5 = findSelected();
-                        if (list5.Count > 0)
+                        List<Activity> selectedActivities = findSelected();
+                        if (selectedActivities.Count > 0)
                         {
-                            foreach (Activity activity2 in list5)
+                            foreach (Activity selectedActivity in selectedActivities)
                             {
                                 // The organizer's contact is looked up so its user logon can be
                                 // compared before the organizer is replaced.
                                 Contact organizerContact = _actApp.ActFramework.Contacts.GetContactsByID(null, new Guid[]
                                 {
-                                    activity2.Organizer.ContactId
+                                    selectedActivity.Organizer.ContactId
                                 })[0];
-                                if (userManager.GetUser(organizerContact).UserLogOn.Equals(text2))
+                                if (userManager.GetUser(organizerContact).UserLogOn.Equals(targetLogOn))
                                 {
                                     MessageBox.Show("You can't reassign the task to yourself.", "", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                     return;
                                 }
                                 // This uses the same progress formula, based on the number of
                                 // selected rows instead of the reassignable list.
-                                progress = processed * pb_Reassign.Maximum / list5.Count;
+                                progress = processed * pb_Reassign.Maximum / selectedActivities.Count;
                                 pb_Reassign.Value = progress;
-                                activity2.Organizer = grantor;
-                                activity2.Update();
+                                selectedActivity.Organizer = grantor;
+                                selectedActivity.Update();
                                 processed++;
                             }
                             result = true;
