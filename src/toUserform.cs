@@ -103,7 +103,6 @@ namespace ZenviLia
         {
             pb_Reassign.Visible = true;
             lblProcessing.Visible = true;
-            int progress = 0;
             string sourceLogOn = cmbUsers1.SelectedItem.ToString();
             string targetLogOn = cmbUsers2.SelectedItem.ToString();
             User sourceUser = userManager.GetUser(sourceLogOn);
@@ -129,8 +128,7 @@ namespace ZenviLia
                                 // Multiplying before dividing keeps integer precision. With the
                                 // default Maximum of 100 and 4 activities the bar shows 0, 25, 50
                                 // and 75, so it never reaches the maximum inside the loop.
-                                progress = processed * pb_Reassign.Maximum / activities.Count;
-                                pb_Reassign.Value = progress;
+                                pb_Reassign.Value = processed * pb_Reassign.Maximum / activities.Count;
                                 activity.Organizer = grantor;
                                 // Each activity is saved as soon as it is changed. If a later one
                                 // throws, the earlier ones stay reassigned, result stays false,
@@ -168,8 +166,7 @@ namespace ZenviLia
                                 }
                                 // This uses the same progress formula, based on the number of
                                 // selected rows instead of the reassignable list.
-                                progress = processed * pb_Reassign.Maximum / selectedActivities.Count;
-                                pb_Reassign.Value = progress;
+                                pb_Reassign.Value = processed * pb_Reassign.Maximum / selectedActivities.Count;
                                 selectedActivity.Organizer = grantor;
                                 selectedActivity.Update();
                                 processed++;
@@ -236,13 +233,11 @@ namespace ZenviLia
                 ActFlexGrid actFlexGrid = FindGrid(_actApp);
                 if (actFlexGrid != null)
                 {
-                    foreach (object obj in actFlexGrid.Rows.Selected)
+                    foreach (Row row in actFlexGrid.Rows.Selected)
                     {
-                        Row row = (Row)obj;
                         // Each selected row's data source is expected to be an Activity; any other
                         // type makes the cast throw.
-                        Activity activity = (Activity)row.DataSource;
-                        list.Add(activity);
+                        list.Add((Activity)row.DataSource);
                     }
                 }
                 else
@@ -266,8 +261,7 @@ namespace ZenviLia
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void aboutToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            re_Assign_TaskList.AboutForm aboutForm = new re_Assign_TaskList.AboutForm();
-            aboutForm.ShowDialog();
+            new re_Assign_TaskList.AboutForm().ShowDialog();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
