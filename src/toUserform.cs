@@ -17,7 +17,7 @@ namespace ZenviLia
     public partial class toUserform : Form
     {
         private User[] usersList;
-        private User[] userList;
+        private User[] activeUsers;
         private ActApplication actApp;
         private UserManager userManager;
         private bool partMode;
@@ -77,7 +77,7 @@ namespace ZenviLia
             }
             userManager = _actApp.ActFramework.Users;
             usersList = userManager.Users;
-            userList = userManager.ActiveUsers;
+            activeUsers = userManager.ActiveUsers;
             // Both combos list every user, not just the active ones, in the order the user manager
             // returns them.
             foreach (User user in usersList)
